@@ -63,45 +63,45 @@ namespace Plugin
                 .Enrich.WithProperty("ReleaseVersion", Consts.ReleaseVersion)
                 .Enrich.WithProperty("ReleaseType", Consts.ReleaseType)
                 .WriteTo.Sentry(
-                    item =>
+                    options =>
                     {
-                        item.Dsn = Consts.SentryDsn;
+                        options.Dsn = Consts.SentryDsn;
                         // Sends personal data such as user and machine details along with each
                         // event.
-                        item.SendDefaultPii = true;
-                        item.StackTraceMode = Sentry.StackTraceMode.Enhanced;
+                        options.SendDefaultPii = true;
+                        options.StackTraceMode = Sentry.StackTraceMode.Enhanced;
                         // Up to 200 Information-or-higher log lines are kept and attached to the
                         // next event sent.
-                        item.MaxBreadcrumbs = 200;
-                        item.Environment = Consts.ReleaseType;
-                        item.Release = Consts.ReleaseVersion;
-                        item.MinimumBreadcrumbLevel = Serilog.Events.LogEventLevel.Information;
-                        item.MinimumEventLevel = Serilog.Events.LogEventLevel.Warning;
-                        AddIikoTags(item);
+                        options.MaxBreadcrumbs = 200;
+                        options.Environment = Consts.ReleaseType;
+                        options.Release = Consts.ReleaseVersion;
+                        options.MinimumBreadcrumbLevel = Serilog.Events.LogEventLevel.Information;
+                        options.MinimumEventLevel = Serilog.Events.LogEventLevel.Warning;
+                        AddIikoTags(options);
                     }
                 )
                 .WriteTo.IikoSink()
                 .CreateLogger();
         }
 
-        private static void AddIikoTags(SentrySerilogOptions item)
+        private static void AddIikoTags(SentrySerilogOptions options)
         {
             // Host lookups may return null; the null-conditional reads then store a null tag value
             // instead of throwing.
             var hostTerminal = Resto.Front.Api.PluginContext.Operations.GetHostTerminal();
-            item.DefaultTags.Add("TerminalId", hostTerminal?.Id.ToString());
-            item.DefaultTags.Add("TerminalName", hostTerminal?.Name);
+            options.DefaultTags.Add("TerminalId", hostTerminal?.Id.ToString());
+            options.DefaultTags.Add("TerminalName", hostTerminal?.Name);
 
             var hostTerminalsGroup = Resto.Front.Api.PluginContext.Operations.GetHostTerminalsGroup();
-            item.DefaultTags.Add("TerminalsGroupId", hostTerminalsGroup?.Id.ToString());
-            item.DefaultTags.Add("TerminalsGroupName", hostTerminalsGroup?.Name);
+            options.DefaultTags.Add("TerminalsGroupId", hostTerminalsGroup?.Id.ToString());
+            options.DefaultTags.Add("TerminalsGroupName", hostTerminalsGroup?.Name);
 
 
             var hostRestaurant = Resto.Front.Api.PluginContext.Operations.GetHostRestaurant();
-            item.DefaultTags.Add("RestaurantName", hostRestaurant?.Name);
-            item.DefaultTags.Add("DepartmentCode", hostRestaurant?.DepartmentCode);
-            item.DefaultTags.Add("CompanyName", hostRestaurant?.CompanyName);
-            item.DefaultTags.Add("DepartmentId", hostRestaurant?.DepartmentId.ToString());
+            options.DefaultTags.Add("RestaurantName", hostRestaurant?.Name);
+            options.DefaultTags.Add("DepartmentCode", hostRestaurant?.DepartmentCode);
+            options.DefaultTags.Add("CompanyName", hostRestaurant?.CompanyName);
+            options.DefaultTags.Add("DepartmentId", hostRestaurant?.DepartmentId.ToString());
         }
 
 
